@@ -270,12 +270,19 @@ namespace WindowsApplication6
 				//create a dataset using the datatable
 				DataSet ds = new DataSet("magicMatrix");
 				ds.Tables.Add(dtMatrix);
-				ds.WriteXml(saveFileDialog1.FileName);
+				try
+				{
+					ds.WriteXml(saveFileDialog1.FileName);
+					sLabel = "Saved successfully.";
+				}
+				catch(Exception ex)
+				{
+					sLabel = "The XML file could not be written: " + ex.Message;
+				}
 				// A DataTable can belong to one DataSet at a time; detaching it lets the next save
 				// add it again.
 				ds.Tables.Remove(dtMatrix);
 				ds.Dispose();
-				sLabel = "Saved successfully.";
 			}
 			else
 				sLabel = "First you must generate the datatable in order to write the XML file.";

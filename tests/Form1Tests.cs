@@ -27,8 +27,8 @@ namespace WindowsApplication6
 
 		/// <summary>
 		/// Clicks the named button. A timer started before the click runs inside the modal loop:
-		/// it closes each message box, and fills the save dialog with savePath (or cancels it when
-		/// savePath is null). Returns "message" or "save" for each modal form seen, in order.
+		/// it answers OK to each message box, and fills the save dialog with savePath (or cancels it
+		/// when savePath is null). Returns "message" or "save" for each modal form seen, in order.
 		/// </summary>
 		private List<string> Click(string button, string savePath)
 		{
@@ -37,31 +37,29 @@ namespace WindowsApplication6
 			timer.Interval = 100;
 			timer.Tick += delegate
 			{
-				foreach(Form modal in Application.OpenForms)
+				Form modal = Application.OpenForms[Application.OpenForms.Count - 1];
+				if(modal == form || !modal.Visible)
+					return;
+				ComboBox fileName = null;
+				foreach(Control c in modal.Controls)
+					if(c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList)
+						fileName = (ComboBox)c;
+				if(fileName == null)
 				{
-					if(modal == form || !modal.Visible)
-						continue;
-					ComboBox fileName = null;
-					foreach(Control c in modal.Controls)
-						if(c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList)
-							fileName = (ComboBox)c;
-					if(fileName == null)
-					{
-						seen.Add("message");
-						modal.Close();
-					}
+					seen.Add("message");
+					modal.AcceptButton.PerformClick();
+				}
+				else
+				{
+					seen.Add("save");
+					if(savePath == null)
+						((Button)modal.CancelButton).PerformClick();
 					else
 					{
-						seen.Add("save");
-						if(savePath == null)
-							((Button)modal.CancelButton).PerformClick();
-						else
-						{
-							fileName.Text = savePath;
-							((Button)modal.AcceptButton).PerformClick();
-						}
+						fileName.Text = savePath;
+						// Posted, so that the overwrite prompt it may open gets ticks of its own.
+						modal.BeginInvoke(new MethodInvoker(((Button)modal.AcceptButton).PerformClick));
 					}
-					return;
 				}
 			};
 			timer.Start();
@@ -136,10 +134,17 @@ namespace WindowsApplication6
 		public void WriteXmlSavesTheTableEachTimeAndNothingOnCancel()
 		{
 			Generate("3");
-			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			// The save dialog starts in the folder it last saved to and fails when that is gone, so
+			// the folder is kept and only its files are deleted.
+			string folder = Path.Combine(Path.GetTempPath(), "WindowsApplication6.Tests");
 			Directory.CreateDirectory(folder);
 			try
 			{
+				// A file another program holds open can't be written; the next save still works.
+				string locked = Path.Combine(folder, "locked.xml");
+				using(new FileStream(locked, FileMode.Create, FileAccess.Write, FileShare.None))
+					Assert.Equal(new[] { "save", "message", "message" }, Click("button1", locked));
+
 				foreach(string name in new[] { "first.xml", "second.xml" })
 				{
 					string path = Path.Combine(folder, name);
@@ -152,11 +157,12 @@ namespace WindowsApplication6
 				}
 
 				Assert.Equal(new[] { "save" }, Click("button1", null));
-				Assert.Equal(2, Directory.GetFiles(folder).Length);
+				Assert.Equal(3, Directory.GetFiles(folder).Length);
 			}
 			finally
 			{
-				Directory.Delete(folder, true);
+				foreach(string file in Directory.GetFiles(folder))
+					File.Delete(file);
 			}
 		}
 
