@@ -53,12 +53,12 @@ namespace WindowsApplication6
 				{
 					seen.Add("save");
 					if(savePath == null)
-						((Button)modal.CancelButton).PerformClick();
+						modal.CancelButton.PerformClick();
 					else
 					{
 						fileName.Text = savePath;
 						// Posted, so that the overwrite prompt it may open gets ticks of its own.
-						modal.BeginInvoke(new MethodInvoker(((Button)modal.AcceptButton).PerformClick));
+						modal.BeginInvoke(new MethodInvoker(modal.AcceptButton.PerformClick));
 					}
 				}
 			};
