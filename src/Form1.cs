@@ -16,7 +16,7 @@ namespace WindowsApplication6
 		private System.Windows.Forms.Label lblDim;
 		private System.Windows.Forms.DataGrid dgMatrix;
 		private System.Data.DataTable dtMatrix;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button btnWriteXml;
 		private System.Windows.Forms.SaveFileDialog saveFileDialog1;
 		/// <summary>
 		/// Required designer variable.
@@ -57,7 +57,7 @@ namespace WindowsApplication6
 			this.btnGenerate = new System.Windows.Forms.Button();
 			this.lblDim = new System.Windows.Forms.Label();
 			this.dgMatrix = new System.Windows.Forms.DataGrid();
-			this.button1 = new System.Windows.Forms.Button();
+			this.btnWriteXml = new System.Windows.Forms.Button();
 			this.saveFileDialog1 = new System.Windows.Forms.SaveFileDialog();
 			((System.ComponentModel.ISupportInitialize)(this.dgMatrix)).BeginInit();
 			this.SuspendLayout();
@@ -97,20 +97,20 @@ namespace WindowsApplication6
 			this.dgMatrix.TabIndex = 3;
 			this.dgMatrix.Visible = false;
 			// 
-			// button1
+			// btnWriteXml
 			// 
-			this.button1.Location = new System.Drawing.Point(232, 16);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(72, 24);
-			this.button1.TabIndex = 4;
-			this.button1.Text = "Write XML";
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.btnWriteXml.Location = new System.Drawing.Point(232, 16);
+			this.btnWriteXml.Name = "btnWriteXml";
+			this.btnWriteXml.Size = new System.Drawing.Size(72, 24);
+			this.btnWriteXml.TabIndex = 4;
+			this.btnWriteXml.Text = "Write XML";
+			this.btnWriteXml.Click += new System.EventHandler(this.btnWriteXml_Click);
 			// 
 			// Form1
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(312, 262);
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.btnWriteXml);
 			this.Controls.Add(this.dgMatrix);
 			this.Controls.Add(this.lblDim);
 			this.Controls.Add(this.btnGenerate);
@@ -260,7 +260,7 @@ namespace WindowsApplication6
 			dtMatrix = null;
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void btnWriteXml_Click(object sender, System.EventArgs e)
 		{
 			string sLabel = "";
 			if(dtMatrix != null) 

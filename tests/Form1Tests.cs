@@ -143,12 +143,12 @@ namespace WindowsApplication6
 				// A file another program holds open can't be written; the next save still works.
 				string locked = Path.Combine(folder, "locked.xml");
 				using(new FileStream(locked, FileMode.Create, FileAccess.Write, FileShare.None))
-					Assert.Equal(new[] { "save", "message", "message" }, Click("button1", locked));
+					Assert.Equal(new[] { "save", "message", "message" }, Click("btnWriteXml", locked));
 
 				foreach(string name in new[] { "first.xml", "second.xml" })
 				{
 					string path = Path.Combine(folder, name);
-					Assert.Equal(new[] { "save", "message" }, Click("button1", path));
+					Assert.Equal(new[] { "save", "message" }, Click("btnWriteXml", path));
 					DataSet read = new DataSet();
 					read.ReadXml(path);
 					Assert.Equal("magicMatrix", read.DataSetName);
@@ -156,7 +156,7 @@ namespace WindowsApplication6
 					Assert.Equal("8 1 6 / 3 5 7 / 4 9 2", Rows(read.Tables[0]));
 				}
 
-				Assert.Equal(new[] { "save" }, Click("button1", null));
+				Assert.Equal(new[] { "save" }, Click("btnWriteXml", null));
 				Assert.Equal(3, Directory.GetFiles(folder).Length);
 			}
 			finally
@@ -169,7 +169,7 @@ namespace WindowsApplication6
 		[Fact]
 		public void WriteXmlBeforeGenerateOnlyShowsItsMessage()
 		{
-			Assert.Equal(new[] { "message" }, Click("button1", null));
+			Assert.Equal(new[] { "message" }, Click("btnWriteXml", null));
 		}
 	}
 }
